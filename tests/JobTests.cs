@@ -57,25 +57,25 @@ public class JobTests : Play {
 	[Fact]
 	public void TapBlock_ChargesItsGroupWhichExplodesForPoints() {
 		Round();
-		Block lone = Find(false);
+		Distinct();
+		BlockEmitter column = Columns[2];
+		Block lone = column.MyBlocks[5], paired = column.MyBlocks[3], partner = column.MyBlocks[4];
+		paired.MyType = partner.MyType = 7;
 		Tap(lone);
 		Do("wait 0.1");
 		Assert.False(lone.IsCharged);
 		Assert.Equal(30, Grid.MoveCount);
-		Block paired = Find(true);
-		BlockEmitter column = paired.transform.parent.GetComponent<BlockEmitter>();
-		int slot = paired.MyEmitterIndex;
 		Tap(paired);
 		Do("wait 0.1");
-		Assert.True(paired.IsCharged);
+		Assert.True(paired.IsCharged && partner.IsCharged);
 		Assert.True(paired.GetComponent<ShakeCube>().IsShaking);
 		Assert.Equal(29, Grid.MoveCount);
-		Do("wait 1");
-		Assert.True(paired == null);
-		Assert.True(Grid.Score >= 30);
-		Assert.True(Grid.PointMultiplier > 2);
+		Do("wait 0.4");
+		Assert.True(paired == null && partner == null);
+		Assert.Equal(30, Grid.Score);
+		Assert.Equal(3, Grid.PointMultiplier);
 		Do("wait 3");
-		Assert.True(column.MyBlocks[slot] != null);
+		Assert.All(column.MyBlocks, b => Assert.True(b != null));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -28,9 +29,17 @@ public abstract class Play {
 		return Do(command + " " + Math.Round(p.x) + " " + Math.Round(p.y) + tail);
 	}
 
+	protected static List<BlockEmitter> Columns { get { return Grid.CurrentLevel.EmitterArray; } }
+
+	// Gives every block a type of its own, so that only the types a test sets match.
+	protected static void Distinct() {
+		int type = 100;
+		foreach (Block b in Grid.CurrentLevel.GetBlocks()) b.MyType = type++;
+	}
+
 	// A block of the grid with a neighbour below it of its own type, or with none of its type around it.
 	protected static Block Find(bool paired) {
-		var columns = Grid.CurrentLevel.EmitterArray;
+		List<BlockEmitter> columns = Columns;
 		for (int c = 0; c < columns.Count; c++) {
 			for (int i = 0; i < columns[c].MyBlocks.Length; i++) {
 				Block b = columns[c].MyBlocks[i];
