@@ -80,8 +80,7 @@ namespace UnityEngine {
 
 	public static class Random {
 		static System.Random rng = new System.Random(0);
-		static int lastSeed;
-		public static int seed { get { return lastSeed; } set { lastSeed = value; rng = new System.Random(value); } }
+		public static int seed { set { rng = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : min + rng.Next(max - min); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 		public static Vector3 onUnitSphere {

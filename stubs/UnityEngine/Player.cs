@@ -18,7 +18,7 @@ namespace UnityEngine {
 		static string nextScene;
 		static int frame;
 
-		public static bool Building { get; private set; }
+		internal static bool Building { get; private set; }
 		public static bool HasQuit { get; internal set; }
 		public static IEnumerable<GameObject> Objects { get { return objects.FindAll(o => !o.destroyed); } }
 

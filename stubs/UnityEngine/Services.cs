@@ -172,7 +172,7 @@ namespace UnityEngine {
 
 	public class Material {
 		public Texture mainTexture;
-		public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 	}
 
