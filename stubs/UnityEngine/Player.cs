@@ -234,7 +234,7 @@ namespace UnityEngine {
 		static void Copy(object from, object to, Dictionary<object, object> map) {
 			for (Type t = from.GetType(); t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (!f.IsNotSerialized) f.SetValue(to, Remap(f.GetValue(from), map));
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			}
 		}
