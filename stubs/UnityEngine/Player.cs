@@ -80,7 +80,7 @@ namespace UnityEngine {
 			}
 			foreach (Coroutine c in coroutines.ToArray()) {
 				if (c.owner.destroyed) coroutines.Remove(c);
-				else if (c.frame < frame && Time.time >= c.until && coroutines.Contains(c)) Resume(c);
+				else if (c.frame < frame && Time.time >= c.until) Resume(c);
 			}
 			foreach (MonoBehaviour b in live) {
 				if (Runs(b) && b.started) Call(b, "LateUpdate");
