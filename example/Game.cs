@@ -20,16 +20,20 @@ public static class Game {
 	public static string Do(string line) {
 		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return string.Empty;
-		switch (w[0]) {
-			case "wait": Player.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); return string.Empty;
-			case "tap": return Touch("OnTap", new TapGesture { Position = At(w) }, At(w));
-			case "swipe": return Touch("OnSwipe", new SwipeGesture { StartPosition = At(w), Direction = Enum.Parse<FingerGestures.SwipeDirection>(w[3], true) }, At(w));
-			case "down": return Touch("OnFingerDown", new FingerDownEvent { Position = At(w) }, At(w));
-			case "move": return Touch("OnFingerMove", new FingerMotionEvent { Position = At(w) }, At(w));
-			case "up": return Touch("OnFingerUp", new FingerUpEvent { Position = At(w) }, At(w));
-			case "send": return Send(w);
-			case "key" when w[1] == "escape": Player.Press(KeyCode.Escape); return string.Empty;
-			case "look": return Look();
+		try {
+			switch (w[0]) {
+				case "wait": Player.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); return string.Empty;
+				case "tap": return Touch("OnTap", new TapGesture { Position = At(w) }, At(w));
+				case "swipe": return Touch("OnSwipe", new SwipeGesture { StartPosition = At(w), Direction = Enum.Parse<FingerGestures.SwipeDirection>(w[3], true) }, At(w));
+				case "down": return Touch("OnFingerDown", new FingerDownEvent { Position = At(w) }, At(w));
+				case "move": return Touch("OnFingerMove", new FingerMotionEvent { Position = At(w) }, At(w));
+				case "up": return Touch("OnFingerUp", new FingerUpEvent { Position = At(w) }, At(w));
+				case "send": return Send(w);
+				case "key" when w[1] == "escape": Player.Press(KeyCode.Escape); return string.Empty;
+				case "look": return Look();
+			}
+		} catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) {
+			return "bad command: " + line + "\n";
 		}
 		return "unknown command: " + line + "\n";
 	}

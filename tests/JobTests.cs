@@ -52,6 +52,13 @@ public class JobTests : Play {
 		Assert.Contains("MovesLabel: 30", round);
 		Assert.Equal(30, Grid.CurrentLevel.GetBlocks().Count(b => b != null));
 		Assert.True(Grid.IsPlaying);
+		Grid.Levels[0].GetComponent<LevelBase>().Seed = 0;
+		string[] grids = new string[2];
+		for (int i = 0; i < 2; i++) {
+			Do("send GridManagement OpenMenu", "send GridManagement Begin", "wait 2.1");
+			grids[i] = string.Join(",", Grid.CurrentLevel.GetBlocks().Select(b => b.MyType));
+		}
+		Assert.NotEqual(grids[0], grids[1]);
 	}
 
 	[Fact]
@@ -203,6 +210,9 @@ public class JobTests : Play {
 		Assert.Equal(1, Grid.Turns);
 		Assert.Contains("TurnsLabel: 1 / Plays", Do("look"));
 		Assert.NotEqual(string.Empty, PlayerPrefs.GetString("LD"));
+		InCulture("en-US", () => Application.Quit());
+		InCulture("ar-SA", () => { Game.Start(); Do("wait 1.3"); });
+		Assert.True(plays != ReplenishPlays.MyInstance && ReplenishPlays.MyInstance.m_IsTracking);
 	}
 
 	[Fact]

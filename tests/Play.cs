@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -27,6 +28,13 @@ public abstract class Play {
 	protected static string Tap(Block block, string command = "tap", string tail = "") {
 		Vector3 p = Camera.main.WorldToScreenPoint(block.transform.position);
 		return Do(command + " " + Math.Round(p.x) + " " + Math.Round(p.y) + tail);
+	}
+
+	// Runs a step with the thread's culture set, as on a device in that language.
+	protected static void InCulture(string name, Action step) {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try { step(); } finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	protected static List<BlockEmitter> Columns { get { return Grid.CurrentLevel.EmitterArray; } }

@@ -58,6 +58,8 @@ public class RuleTests : Play {
 		Assert.Equal("1,234", PlayerPrefs.GetString("Level01:SCORE"));
 		Assert.Equal(1234, data.GetTopScore("Level01"));
 		Assert.Equal(0, data.GetTopScore("Nowhere"));
+		InCulture("de-DE", () => { data.SubmitScore("Level02", 2345); data.SubmitScore("Level02", 10); });
+		Assert.Equal(2345, data.GetTopScore("Level02"));
 		data.GetLevelStats("Level02").Score = "Loading";
 		data.GetLevelStats("Level03").Score = string.Empty;
 		Assert.Equal(-1, data.GetTopScore("Level02"));

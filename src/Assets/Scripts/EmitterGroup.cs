@@ -34,7 +34,7 @@ public class EmitterGroup : MonoBehaviour
         // cleanup old array
         for(int i=0; i<EmitterArray.Count; i++)
         {
-            DestroyImmediate(EmitterArray[i].gameObject);
+            if (EmitterArray[i] != null) DestroyImmediate(EmitterArray[i].gameObject);
         }
         EmitterArray.Clear();
         

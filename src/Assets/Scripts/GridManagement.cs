@@ -1365,7 +1365,7 @@ public class GridManagement : MonoBehaviour {
 		float CurrentTime = 0f;
 	
 		while (IsPower03) {
-			Time.timeScale = 0.2f;
+			if (!IsPaused) Time.timeScale = 0.2f;
 			yield return 1;
 		}
 
@@ -1396,7 +1396,7 @@ public class GridManagement : MonoBehaviour {
 		while (CurrentTime < 1.25f) {
 			CurrentTime += Time.deltaTime;
 			
-			NewParticleSystem.transform.localPosition = Vector3.Lerp(LineStart, LineEnd, CurrentTime / 0.75f);
+			NewParticleSystem.transform.localPosition = Vector3.Lerp(LineStart, LineEnd, CurrentTime / 1.25f);
 
 			Skill03LineRenderer.SetPosition(1, NewParticleSystem.transform.localPosition);
 

@@ -33,7 +33,8 @@ public class ReplenishPlays : MonoBehaviour
         }
         else
         {
-            m_LastDate = System.DateTime.Parse(lastDate);
+            if (!System.DateTime.TryParseExact(lastDate, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind, out m_LastDate))
+                m_LastDate = System.DateTime.Parse(lastDate);
         }        
         m_CurrentDate = System.DateTime.UtcNow;
         m_LastDateString = m_LastDate.ToString();
@@ -71,8 +72,9 @@ public class ReplenishPlays : MonoBehaviour
 				int Seconds = (int)(m_TimePassed.TotalSeconds - Mins * 60);
 				int TotalMins = m_RegenRate / 60;
 				int TotalSeconds = m_RegenRate - TotalMins * 60;
-				Mins = TotalMins - 1 - Mins;
-				Seconds = 60 - Seconds;
+				Mins = TotalMins - Mins;
+				Seconds = TotalSeconds - Seconds;
+				if (Seconds < 0) { Mins--; Seconds += 60; }
 				m_LastTime = m_TimePassed.TotalSeconds;
 				if(m_TimePassed.TotalSeconds >= m_RegenRate)
 				{
@@ -91,7 +93,7 @@ public class ReplenishPlays : MonoBehaviour
 					m_LastDate = m_CurrentDate;
 				}
                 // save the data
-                PlayerPrefs.SetString("LD", m_LastDate.ToString());
+                PlayerPrefs.SetString("LD", m_LastDate.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
 
 			}
 			else

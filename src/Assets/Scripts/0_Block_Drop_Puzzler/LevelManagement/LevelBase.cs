@@ -50,6 +50,7 @@ public class LevelBase : MonoBehaviour {
 		IsEnded = false;
 		IsLoading = true;
 
+		EmitterArray.Clear();
 		foreach (EmitterGroup eg in EmitterGroupArray) {
 			eg.UpdateArray = false;
 			eg.InitGroup ();
@@ -96,11 +97,12 @@ public class LevelBase : MonoBehaviour {
 		TopScore = PlayerData.MyInstance.GetTopScore(ID);
 
 		if (Seed <= 0) {
-			UnityEngine.Random.seed = (int)(System.DateTime.Today.Ticks * Time.deltaTime);
+			UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
 		} else {
 			UnityEngine.Random.seed = Seed;
 		}
 
+		EmitterArray.Clear();
 		foreach (EmitterGroup eg in EmitterGroupArray) {
 			eg.UpdateArray = false;
 			eg.InitGroup ();

@@ -110,7 +110,7 @@ public class PlayerData : MonoBehaviour {
 		if (Level == null) return;
 
 		if (score > int.Parse (Level.Score.Replace (",", string.Empty))) {
-			Level.Score = score.ToString ("N0");
+			Level.Score = score.ToString ("N0", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		Level.SaveData ();
