@@ -556,8 +556,8 @@ public class GridManagement : MonoBehaviour {
 			CurrentLevel = null;
 		}
 
-		GameObject lll = Instantiate(Levels[LevelIndex]) as GameObject;
-		CurrentLevel = lll.GetComponent<LevelBase>();
+		GameObject LevelObj = Instantiate(Levels[LevelIndex]) as GameObject;
+		CurrentLevel = LevelObj.GetComponent<LevelBase>();
 		CurrentLevel.LoadData();
 		if (LevelIndex == 0) {
 			CurrentLevel.IsLocked = false;
@@ -1047,8 +1047,8 @@ public class GridManagement : MonoBehaviour {
             DestroyImmediate(CurrentLevel.gameObject);
         }
 
-		GameObject lll = Instantiate(Levels[LevelIndex]) as GameObject;
-		CurrentLevel = lll.GetComponent<LevelBase>();
+		GameObject LevelObj = Instantiate(Levels[LevelIndex]) as GameObject;
+		CurrentLevel = LevelObj.GetComponent<LevelBase>();
 		CurrentLevel.LoadData();
 
 		didCapture = false;
@@ -1306,10 +1306,10 @@ public class GridManagement : MonoBehaviour {
 	void OnFingerMove(FingerMotionEvent e) {
 		if (IsPower03) {
 			SwipeEnd = e.Position;
-			Vector3 LineStart = SwipeEnd;
-			LineStart.x = SwipeEnd.x - Screen.width * 0.5f;
-			LineStart.y = SwipeEnd.y - Screen.height * 0.5f;
-			Skill03LineRenderer.SetPosition(1, LineStart);
+			Vector3 LineEnd = SwipeEnd;
+			LineEnd.x = SwipeEnd.x - Screen.width * 0.5f;
+			LineEnd.y = SwipeEnd.y - Screen.height * 0.5f;
+			Skill03LineRenderer.SetPosition(1, LineEnd);
 		}
 	}
 
