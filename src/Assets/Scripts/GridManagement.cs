@@ -670,7 +670,7 @@ public class GridManagement : MonoBehaviour {
 				TouchTime = Time.realtimeSinceStartup - LastTouchTime;
 
 				if (!FingerDown) {
-					if ((TouchTime > TouchLength)) {
+					if (TouchTime > TouchLength) {
 						StopTouch();
 					}
 				}
@@ -724,7 +724,7 @@ public class GridManagement : MonoBehaviour {
 			if (GameTime < 30f && !hasShown30SecondWarning) {
 				hasShown30SecondWarning = true;
 
-				WordController.MyInstance.ShowWarning(new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0f), "30Seconds");
+				WordController.MyInstance.ShowWarning(new Vector3(Screen.width / 2, Screen.height / 2, 0f), "30Seconds");
 			}
 			
 			if (GameTime <= 0f || MoveCount <= 0) {
@@ -943,19 +943,19 @@ public class GridManagement : MonoBehaviour {
 
 		switch (PowerbarCurrentSkillStop[0]) {
 			case 0:
-				Lerpa = (float)PowerbarsCurrent[0] / (float)SkillBlocksRequired[0];
+				Lerpa = PowerbarsCurrent[0] / SkillBlocksRequired[0];
 				PowerbarMats[0].SetFloat("_Fade", Mathf.Lerp(0f, PowerbarSkillStops[0], Lerpa));
 				break;
 			case 1:
-				Lerpa = ((float)PowerbarsCurrent[0] - (float)SkillBlocksRequired[0]) / ((float)SkillBlocksRequired[1] - (float)SkillBlocksRequired[0]);
+				Lerpa = (PowerbarsCurrent[0] - SkillBlocksRequired[0]) / (SkillBlocksRequired[1] - SkillBlocksRequired[0]);
 				PowerbarMats[0].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[0], PowerbarSkillStops[1], Lerpa));
 				break;
 			case 2:
-				Lerpa = ((float)PowerbarsCurrent[0] - (float)SkillBlocksRequired[1]) / ((float)SkillBlocksRequired[2] - (float)SkillBlocksRequired[1]);
+				Lerpa = (PowerbarsCurrent[0] - SkillBlocksRequired[1]) / (SkillBlocksRequired[2] - SkillBlocksRequired[1]);
 				PowerbarMats[0].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[1], PowerbarSkillStops[2], Lerpa));
 				break;
 			case 3:
-				Lerpa = ((float)PowerbarsCurrent[0] - (float)SkillBlocksRequired[2]) / ((float)SkillBlocksRequired[3] - (float)SkillBlocksRequired[2]);
+				Lerpa = (PowerbarsCurrent[0] - SkillBlocksRequired[2]) / (SkillBlocksRequired[3] - SkillBlocksRequired[2]);
 				PowerbarMats[0].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[2], PowerbarSkillStops[3], Lerpa));
 				break;
 			case 4:
@@ -966,19 +966,19 @@ public class GridManagement : MonoBehaviour {
 
 		switch (PowerbarCurrentSkillStop[1]) {
 			case 0:
-				Lerpa = (float)PowerbarsCurrent[1] / (float)SkillBlocksRequired[0];
+				Lerpa = PowerbarsCurrent[1] / SkillBlocksRequired[0];
 				PowerbarMats[1].SetFloat("_Fade", Mathf.Lerp(0f, PowerbarSkillStops[0], Lerpa));
 				break;
 			case 1:
-				Lerpa = ((float)PowerbarsCurrent[1] - (float)SkillBlocksRequired[0]) / ((float)SkillBlocksRequired[1] - (float)SkillBlocksRequired[0]);
+				Lerpa = (PowerbarsCurrent[1] - SkillBlocksRequired[0]) / (SkillBlocksRequired[1] - SkillBlocksRequired[0]);
 				PowerbarMats[1].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[0], PowerbarSkillStops[1], Lerpa));
 				break;
 			case 2:
-				Lerpa = ((float)PowerbarsCurrent[1] - (float)SkillBlocksRequired[1]) / ((float)SkillBlocksRequired[2] - (float)SkillBlocksRequired[1]);
+				Lerpa = (PowerbarsCurrent[1] - SkillBlocksRequired[1]) / (SkillBlocksRequired[2] - SkillBlocksRequired[1]);
 				PowerbarMats[1].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[1], PowerbarSkillStops[2], Lerpa));
 				break;
 			case 3:
-				Lerpa = ((float)PowerbarsCurrent[1] - (float)SkillBlocksRequired[2]) / ((float)SkillBlocksRequired[3] - (float)SkillBlocksRequired[2]);
+				Lerpa = (PowerbarsCurrent[1] - SkillBlocksRequired[2]) / (SkillBlocksRequired[3] - SkillBlocksRequired[2]);
 				PowerbarMats[1].SetFloat("_Fade", Mathf.Lerp(PowerbarSkillStops[2], PowerbarSkillStops[3], Lerpa));
 				break;
 			case 4:

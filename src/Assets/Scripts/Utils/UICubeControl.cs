@@ -61,7 +61,7 @@ public class UICubeControl : MonoBehaviour
 		}
 		for(int i = 0; i < ChargeEffect.Length; ++i)
 		{
-			ChargeEffect[i].transform.localScale = Vector3.Lerp (Vector3.zero, ChargeScale, (float)Amount / (float)DischargeAmount);
+			ChargeEffect[i].transform.localScale = Vector3.Lerp (Vector3.zero, ChargeScale, (float)Amount / DischargeAmount);
 
 		}
 	}
@@ -99,7 +99,7 @@ public class UICubeControl : MonoBehaviour
 		}
 		for(int i = 0; i < ChargeEffect.Length; ++i)
 		{
-			ChargeEffect[i].transform.localScale = Vector3.Lerp (Vector3.zero, ChargeScale, (float)Amount / (float)DischargeAmount);			
+			ChargeEffect[i].transform.localScale = Vector3.Lerp (Vector3.zero, ChargeScale, (float)Amount / DischargeAmount);			
 		}
 		while(CurrentTime < ShakeLength)
 		{
