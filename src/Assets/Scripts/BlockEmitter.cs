@@ -192,14 +192,11 @@ public class BlockEmitter : BlockBase
 		
         if(GridManagement.MyInstance.CurrentLevel.IsLoading == false)
         {
-            int added = 0;
-            
 		    // update moving pieces
 		    for(int i=0; i<MyBlocks.Length-1; i++)
 		    {
 		        if(MyBlocks[i] != null && MyBlocks[i].IsFall && MyBlocks[i+1].IsFall == false)
 		        {
-		            added += 1;
 		            MyBlocks[i].Charge(2);
 		        }
 		    }

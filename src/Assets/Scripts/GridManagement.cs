@@ -277,8 +277,6 @@ public class GridManagement : MonoBehaviour {
 
 		LevelLabel.text = "Level - " + (LevelIndex + 1).ToString();
 
-		LevelStats LS = PlayerData.MyInstance.GetLevelStats(Levels[LevelIndex].GetComponent<LevelBase>().ID);
-
 		for (int i = 0; i < InGamePanels.Length; i++) {
 			InGamePanels[i].GetComponent<UITweener>().PlayReverse();
 		}
@@ -567,8 +565,6 @@ public class GridManagement : MonoBehaviour {
 		MenuPanel.GetComponent<UITweener>().PlayForward();
 
 		LevelLabel.text = "Level - " + (LevelIndex + 1).ToString();
-
-		LevelStats LS = PlayerData.MyInstance.GetLevelStats(Levels[LevelIndex].GetComponent<LevelBase>().ID);
 
 		MyBestScore[0].text = string.Empty;
 		MyBestScore[1].text = string.Empty;
@@ -1271,8 +1267,6 @@ public class GridManagement : MonoBehaviour {
 	}
 	
 	IEnumerator MegaCharge() {
-		float TempTime = MyInstance.TouchTime;
-
 		MyInstance.IsMegaCharge = true;
 		
 		float CurrentTime = 0f;
@@ -1333,9 +1327,6 @@ public class GridManagement : MonoBehaviour {
 	
 	IEnumerator ActivateSkill_04() {
 		float CurrentTime = 0f;
-		List<Block> BlockList = CurrentLevel.GetBlocks();
-		
-		int Count = 0;
 		
 		foreach (BlockEmitter emitter in CurrentLevel.EmitterArray) {
 			for (int i = 0; i < emitter.MyBlocks.Length; i++) {
@@ -1380,8 +1371,6 @@ public class GridManagement : MonoBehaviour {
 		GameObject NewParticleSystem = Instantiate(Skill03SwipeSystem.gameObject) as GameObject;
 		NewParticleSystem.transform.parent = Skill03SwipeSystem.transform.parent;
 		NewParticleSystem.SetActive(true);
-
-		float LastTime = Time.realtimeSinceStartup;
 
 		Time.timeScale = 1f;
 		Skill03LineRenderer.renderer.enabled = true;
@@ -1462,9 +1451,7 @@ public class GridManagement : MonoBehaviour {
 					Block OldBlock = hit.collider.GetComponent<Block>();
 					
 					Transform BlockParent = OldBlock.transform.parent;
-					Vector3 BlockEuler = OldBlock.transform.localPosition;
 					Vector3 BlockPos = OldBlock.MyPos;
-					int BlockType = OldBlock.MyType;
 					int Index = OldBlock.MyEmitterIndex;
 					BlockEmitter BlockEmitterScript = OldBlock.transform.parent.GetComponent<BlockEmitter>();
 					

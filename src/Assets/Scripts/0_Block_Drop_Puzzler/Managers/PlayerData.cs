@@ -261,15 +261,13 @@ public class PlayerData : MonoBehaviour {
 		if (Level != null) {
 			if (Level.Score == string.Empty || Level.Score == "Loading")
 				return -1;
-			int s = int.Parse (Level.Score.Replace (",", string.Empty));
-			return s;
+			return int.Parse (Level.Score.Replace (",", string.Empty));
 		} else {
 			return 0;
 		}
 	}
 
 	public IEnumerator RotateArrow () {
-		float CurrentTime = 0;
 		while (true) {
 
 			if (IsLoadingScores) {
